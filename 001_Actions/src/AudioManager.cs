@@ -176,6 +176,8 @@ public class AudioManager : MonoBehaviour
 
     void Start()
     {
+        effectGameBus = RuntimeManager.GetBus("bus:/Effect");
+        BGMGameBus = RuntimeManager.GetBus("bus:/BGM/Game");
     }
 
     float maxEffectGameBusVolume = 1;

@@ -83,7 +83,7 @@ public class DialoguePanel : PanelBase
         Show(() => 
         {
             DialogManager.SetCanNext(true);
-            if (dialogList.dialogDatas == null && onDialogOverCB != null)
+            if ((dialogList.dialogDatas == null || dialogList.dialogDatas.Count == 0) && onDialogOverCB != null)
             {
                 onDialogOverCB();
             }

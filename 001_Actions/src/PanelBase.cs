@@ -65,6 +65,10 @@ public class PanelBase : MonoBehaviour
     {
 
     }
+    protected virtual void Start()
+    {
+        Init();
+    }
     public virtual void Init()
     {
         panelAnimat.ResetEffectBase();

@@ -212,6 +212,7 @@ public class SettingMenu : MonoBehaviour
         Slider_Game.value = volume_Game;
         Slider_Effect.value = volume_Effect;
         Slider_Voice.value = volume_Voice;
+        JoystickVibrationTogger.isOn = isJoystickVibration;
 
 
         resolutionDropdown.onValueChanged.AddListener(SetResolution);

@@ -172,7 +172,7 @@ public class GameAdManager : MonoBehaviour
         {
             if (i >= gameAds.Count)
             {
-                Destroy(adItems[i]);
+                adItems[i].gameObject.SetActive(false);
             }
         }
     }

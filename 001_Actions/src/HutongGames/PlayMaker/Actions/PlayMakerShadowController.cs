@@ -33,7 +33,6 @@ namespace HutongGames.PlayMaker.Actions
             }
             
             UpdateShadowMask();
-            Finish();
         }
 
         public override void OnUpdate()
