@@ -12,17 +12,17 @@ public static partial class Program
     /// </summary>
     static partial void RegisterSteamCommands()
     {
-        Commands["type"] = a => Console.WriteLine(SteamClient.Type(string.Join(" ", a)) ? "typed" : "no keyboard open");
-        Commands["cancel"] = a => Console.WriteLine(SteamClient.Cancel() ? "cancelled" : "no keyboard open");
+        Commands["type"] = a => Console.WriteLine(SteamHost.Type(string.Join(" ", a)) ? "typed" : "no keyboard open");
+        Commands["cancel"] = a => Console.WriteLine(SteamHost.Cancel() ? "cancelled" : "no keyboard open");
         Commands["achieve"] = a => Console.WriteLine("unlocked: " + AchievementManager.SetAchievementData(Enum.Parse<ACHIEVEMENT_TYPE>(a[0])));
-        Commands["unlock-elsewhere"] = a => Console.WriteLine(SteamClient.UnlockElsewhere(a[0]) ? "unlocked on Steam" : "unknown achievement");
+        Commands["unlock-elsewhere"] = a => Console.WriteLine(SteamHost.UnlockElsewhere(a[0]) ? "unlocked on Steam" : "unknown achievement");
         Commands["steam"] = a => PrintSteam();
     }
 
     private static void PrintSteam()
     {
-        var stored = SteamClient.Stored;
-        Console.WriteLine($"steam running={SteamClient.Running} input={SteamClient.InputRunning} deck={Environment.GetEnvironmentVariable("SteamDeck") == "1"} keyboard={(SteamClient.KeyboardOpen ? "open \"" + SteamClient.KeyboardText + "\"" : "closed")}");
+        var stored = SteamHost.Stored;
+        Console.WriteLine($"steam running={SteamHost.Running} input={SteamHost.InputRunning} deck={Environment.GetEnvironmentVariable("SteamDeck") == "1"} keyboard={(SteamHost.KeyboardOpen ? "open \"" + SteamHost.KeyboardText + "\"" : "closed")}");
         Console.WriteLine("steam achievements: " + string.Join(" ", stored.achievements.Where(p => p.Value).Select(p => p.Key)));
         Console.WriteLine("steam stats: " + string.Join(" ", stored.stats.Select(p => p.Key + "=" + p.Value)));
         Console.WriteLine("steam rich presence: " + string.Join(" ", stored.richPresence.Select(p => p.Key + "=" + p.Value)));

@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.UI;
@@ -20,7 +19,7 @@ public partial class GameScene
     /// </summary>
     partial void BuildSteam()
     {
-        SteamClient.Define(Enum.GetNames(typeof(ACHIEVEMENT_TYPE)), Enum.GetNames(typeof(SteamStatsManager.STEAM_STAT_ID)));
+        SteamHost.Define(Enum.GetNames(typeof(ACHIEVEMENT_TYPE)), Enum.GetNames(typeof(SteamStatsManager.STEAM_STAT_ID)));
 
         steamManager = Make("SteamManager", null, typeof(SteamManager)).GetComponent<SteamManager>();
         steamAchievements = Make("SteamAchievementsManager", null, typeof(SteamAchievementsManager)).GetComponent<SteamAchievementsManager>();

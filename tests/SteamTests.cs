@@ -12,7 +12,7 @@ using Xunit;
 /// <summary>Jobs 3 to 8: achievements, Steam sync, stats, rich presence, Steam Input and the Deck keyboard.</summary>
 public class SteamTests
 {
-    private static bool OnSteam(ACHIEVEMENT_TYPE type) => SteamClient.Stored.achievements.TryGetValue(type.ToString(), out bool done) && done;
+    private static bool OnSteam(ACHIEVEMENT_TYPE type) => SteamHost.Stored.achievements.TryGetValue(type.ToString(), out bool done) && done;
 
     private static AchievementDataSave Saved(ACHIEVEMENT_TYPE type) =>
         JsonUtility.FromJson<PlayerDataSave>(File.ReadAllText(SaveManager.SaveFilePath)).achievementDatas.Single(d => d.typeInt == (int)type);
@@ -91,7 +91,7 @@ public class SteamTests
         AchievementSetting setting = GameData.achievementSetting;
         setting.GetAchievementData(ACHIEVEMENT_TYPE.ACH_ALL_CG).isUnlock = true;
 
-        Assert.True(SteamClient.UnlockElsewhere("ACH_GAME_CLEAR"));
+        Assert.True(SteamHost.UnlockElsewhere("ACH_GAME_CLEAR"));
         UnityHost.Frame();
 
         AchievementData clear = setting.GetAchievementData(ACHIEVEMENT_TYPE.ACH_GAME_CLEAR);
@@ -105,7 +105,7 @@ public class SteamTests
         File.Delete(SaveManager.SaveFilePath);
         TestScene.Restart();
         Assert.True(GameData.achievementSetting.CheckAchievement(ACHIEVEMENT_TYPE.ACH_GAME_CLEAR));
-        Assert.False(SteamClient.UnlockElsewhere("ACH_UNKNOWN"));
+        Assert.False(SteamHost.UnlockElsewhere("ACH_UNKNOWN"));
     }
 
     [Fact]
@@ -128,12 +128,12 @@ public class SteamTests
         Assert.Equal(3, Record(SteamStatsManager.STEAM_STAT_OP.Min, 3));
 
         // Uploaded after the store interval, not at once; ForceStoreStats uploads now.
-        Assert.False(SteamClient.Stored.stats.ContainsKey(id.ToString()));
+        Assert.False(SteamHost.Stored.stats.ContainsKey(id.ToString()));
         UnityHost.Run(5.1f);
-        Assert.Equal(3, SteamClient.Stored.stats[id.ToString()]);
+        Assert.Equal(3, SteamHost.Stored.stats[id.ToString()]);
         scene.steamStats.RecordStat(SteamStatsManager.STEAM_STAT_ID.STAT_PLAY_COUNT, 2, SteamStatsManager.STEAM_STAT_OP.Add);
         scene.steamStats.ForceStoreStats();
-        Assert.Equal(2, SteamClient.Stored.stats["STAT_PLAY_COUNT"]);
+        Assert.Equal(2, SteamHost.Stored.stats["STAT_PLAY_COUNT"]);
 
         TestScene.Restart();
         Assert.Equal(3, Record(SteamStatsManager.STEAM_STAT_OP.Max, 1));
@@ -155,18 +155,18 @@ public class SteamTests
     public void SteamInputStartsWithTheManagerAndStopsOnlyWithTheRegisteredOne()
     {
         GameScene scene = TestScene.Start();
-        Assert.True(SteamClient.InputRunning);
+        Assert.True(SteamHost.InputRunning);
         Assert.True(SteamInputManager.Initialized);
         Assert.Equal(Constants.STEAM_INPUT_MAX_COUNT, SteamInputManager.InputHandles.Length);
 
         var second = new GameObject("SteamInputManager 2").AddComponent<SteamInputManager>();
         UnityHost.Frame();
         Assert.True(second == null);
-        Assert.True(SteamClient.InputRunning);
+        Assert.True(SteamHost.InputRunning);
 
         UnityEngine.Object.Destroy(scene.steamInput.gameObject);
         UnityHost.Frame();
-        Assert.False(SteamClient.InputRunning);
+        Assert.False(SteamHost.InputRunning);
     }
 
     [Fact]
@@ -181,7 +181,7 @@ public class SteamTests
 
         // Off a Deck nothing opens.
         EventSystem.current.SetSelectedGameObject(field);
-        Assert.False(SteamClient.KeyboardOpen);
+        Assert.False(SteamHost.KeyboardOpen);
         EventSystem.current.SetSelectedGameObject(null);
 
         Environment.SetEnvironmentVariable("SteamDeck", "1");
@@ -191,26 +191,26 @@ public class SteamTests
             EventSystem.current.SetSelectedGameObject(field);
             Pointer.Click(field);
             Assert.Equal(1, Opened());
-            Assert.Equal("Bo", SteamClient.KeyboardText);
-            Assert.Equal("Player name", SteamClient.KeyboardDescription);
+            Assert.Equal("Bo", SteamHost.KeyboardText);
+            Assert.Equal("Player name", SteamHost.KeyboardDescription);
 
             EventSystem.current.SetSelectedGameObject(null);
-            Assert.True(SteamClient.Type("Alice Wonderland Liddell"));
+            Assert.True(SteamHost.Type("Alice Wonderland Liddell"));
             UnityHost.Run(1f);
             Assert.Equal("Alice Wonderland", scene.steamNameField.text);
             Assert.Equal("Alice Wonderland", changed);
             Assert.Equal("Alice Wonderland", ended);
             Assert.Same(field, EventSystem.current.currentSelectedGameObject);
-            Assert.False(SteamClient.KeyboardOpen);
+            Assert.False(SteamHost.KeyboardOpen);
             Assert.Equal(1, Opened());
 
             EventSystem.current.SetSelectedGameObject(null);
             Pointer.Click(field);
             Assert.Equal(2, Opened());
-            Assert.True(SteamClient.Cancel());
+            Assert.True(SteamHost.Cancel());
             UnityHost.Run(1f);
             Assert.Equal("Alice Wonderland", scene.steamNameField.text);
-            Assert.False(SteamClient.Cancel());
+            Assert.False(SteamHost.Cancel());
         }
         finally
         {

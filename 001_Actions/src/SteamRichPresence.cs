@@ -34,14 +34,6 @@ public class SteamRichPresence : MonoBehaviour
         _instance = this;
     }
 
-    void OnDestroy()
-    {
-        if (_instance == this)
-        {
-            _instance = null;
-        }
-    }
-
     /// <summary>
     /// None clears every key; any other status sets the display key to its token.
     /// </summary>

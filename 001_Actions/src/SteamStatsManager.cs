@@ -49,14 +49,6 @@ public class SteamStatsManager : MonoBehaviour
         _instance = this;
     }
 
-    void OnDestroy()
-    {
-        if (_instance == this)
-        {
-            _instance = null;
-        }
-    }
-
     /// <summary>
     /// Applies value to the stored stat: Add adds it, Set replaces the stat, Max keeps the larger
     /// and Min the smaller of the two. A stat Steam does not know, or stats not yet received,

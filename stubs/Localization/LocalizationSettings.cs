@@ -55,7 +55,7 @@ namespace UnityEngine.Localization.Settings
             get => selected ??= PickStartupLocale();
             set
             {
-                if (value == selected)
+                if (value == SelectedLocale)
                     return;
                 selected = value;
                 if (value != null)

@@ -28,13 +28,13 @@ namespace Steamworks
         {
             if (registered) return;
             registered = true;
-            SteamClient.Listeners.Add((typeof(T), this, param => func((T)param)));
+            SteamHost.Listeners.Add((typeof(T), this, param => func((T)param)));
         }
 
         public void Unregister()
         {
             registered = false;
-            SteamClient.Listeners.RemoveAll(l => ReferenceEquals(l.owner, this));
+            SteamHost.Listeners.RemoveAll(l => ReferenceEquals(l.owner, this));
         }
 
         public void Dispose() => Unregister();

@@ -1,21 +1,21 @@
 // Stands in for Steamworks.NET's SteamAPI, SteamUtils, SteamUser, SteamUserStats, SteamFriends and
-// SteamInput: the calls the game makes, answered by the stand-in client (SteamClient.cs). Like
+// SteamInput: the calls the game makes, answered by the stand-in client (SteamHost.cs). Like
 // Steamworks.NET, an interface call before SteamAPI.Init throws.
 namespace Steamworks
 {
     public static class SteamAPI
     {
-        public static bool Init() => SteamClient.Start();
-        public static void RunCallbacks() => SteamClient.Run();
-        public static void Shutdown() => SteamClient.Stop();
+        public static bool Init() => SteamHost.Start();
+        public static void RunCallbacks() => SteamHost.Run();
+        public static void Shutdown() => SteamHost.Stop();
     }
 
     public static class SteamUser
     {
         public static CSteamID GetSteamID()
         {
-            SteamClient.Check();
-            return SteamClient.User;
+            SteamHost.Check();
+            return SteamHost.User;
         }
     }
 
@@ -23,42 +23,42 @@ namespace Steamworks
     {
         public static AppId_t GetAppID()
         {
-            SteamClient.Check();
-            return new AppId_t(SteamClient.AppId);
+            SteamHost.Check();
+            return new AppId_t(SteamHost.AppId);
         }
 
         public static bool IsSteamRunningOnSteamDeck()
         {
-            SteamClient.Check();
+            SteamHost.Check();
             return System.Environment.GetEnvironmentVariable("SteamDeck") == "1";
         }
 
         public static bool IsOverlayEnabled()
         {
-            SteamClient.Check();
+            SteamHost.Check();
             return true;
         }
 
         /// <summary>Opens the gamepad keyboard; false off a Deck or while one is already open.</summary>
         public static bool ShowGamepadTextInput(EGamepadTextInputMode eInputMode, EGamepadTextInputLineMode eLineInputMode, string pchDescription, uint unCharMax, string pchExistingText)
         {
-            if (!IsSteamRunningOnSteamDeck() || SteamClient.KeyboardOpen) return false;
-            SteamClient.KeyboardOpen = true;
-            SteamClient.KeyboardDescription = pchDescription;
-            SteamClient.KeyboardText = pchExistingText ?? "";
-            SteamClient.KeyboardMax = unCharMax;
-            SteamClient.Entered = null;
-            SteamClient.Print($"keyboard opened \"{pchDescription}\" with \"{SteamClient.KeyboardText}\"");
+            if (!IsSteamRunningOnSteamDeck() || SteamHost.KeyboardOpen) return false;
+            SteamHost.KeyboardOpen = true;
+            SteamHost.KeyboardDescription = pchDescription;
+            SteamHost.KeyboardText = pchExistingText ?? "";
+            SteamHost.KeyboardMax = unCharMax;
+            SteamHost.Entered = null;
+            SteamHost.Print($"keyboard opened \"{pchDescription}\" with \"{SteamHost.KeyboardText}\"");
             return true;
         }
 
         /// <summary>The submitted text, cut to cchText - 1 characters; false when nothing was submitted.</summary>
         public static bool GetEnteredGamepadTextInput(out string pchText, uint cchText)
         {
-            SteamClient.Check();
+            SteamHost.Check();
             pchText = "";
-            if (SteamClient.Entered == null || cchText == 0) return false;
-            string text = SteamClient.Entered;
+            if (SteamHost.Entered == null || cchText == 0) return false;
+            string text = SteamHost.Entered;
             pchText = text.Length > cchText - 1 ? text.Substring(0, (int)cchText - 1) : text;
             return true;
         }
@@ -69,47 +69,47 @@ namespace Steamworks
         /// <summary>False for a name not in the schema or before the user's stats arrived.</summary>
         public static bool GetAchievement(string pchName, out bool pbAchieved)
         {
-            SteamClient.Check();
+            SteamHost.Check();
             pbAchieved = false;
-            if (!SteamClient.KnownAchievement(pchName)) return false;
-            SteamClient.Achievements.TryGetValue(pchName, out pbAchieved);
+            if (!SteamHost.KnownAchievement(pchName)) return false;
+            SteamHost.Achievements.TryGetValue(pchName, out pbAchieved);
             return true;
         }
 
         public static bool SetAchievement(string pchName)
         {
-            SteamClient.Check();
-            if (!SteamClient.KnownAchievement(pchName)) return false;
-            if (!(SteamClient.Achievements.TryGetValue(pchName, out bool was) && was))
+            SteamHost.Check();
+            if (!SteamHost.KnownAchievement(pchName)) return false;
+            if (!(SteamHost.Achievements.TryGetValue(pchName, out bool was) && was))
             {
-                SteamClient.Achievements[pchName] = true;
-                SteamClient.Print($"achievement {pchName} set");
+                SteamHost.Achievements[pchName] = true;
+                SteamHost.Print($"achievement {pchName} set");
             }
             return true;
         }
 
         public static bool GetStat(string pchName, out int pData)
         {
-            SteamClient.Check();
+            SteamHost.Check();
             pData = 0;
-            if (!SteamClient.KnownStat(pchName)) return false;
-            SteamClient.Stats.TryGetValue(pchName, out pData);
+            if (!SteamHost.KnownStat(pchName)) return false;
+            SteamHost.Stats.TryGetValue(pchName, out pData);
             return true;
         }
 
         public static bool SetStat(string pchName, int nData)
         {
-            SteamClient.Check();
-            if (!SteamClient.KnownStat(pchName)) return false;
-            SteamClient.Stats[pchName] = nData;
-            SteamClient.Print($"stat {pchName} = {nData}");
+            SteamHost.Check();
+            if (!SteamHost.KnownStat(pchName)) return false;
+            SteamHost.Stats[pchName] = nData;
+            SteamHost.Print($"stat {pchName} = {nData}");
             return true;
         }
 
         public static bool StoreStats()
         {
-            SteamClient.Check();
-            return SteamClient.Store();
+            SteamHost.Check();
+            return SteamHost.Store();
         }
     }
 
@@ -118,29 +118,29 @@ namespace Steamworks
         /// <summary>An empty or null value removes the key.</summary>
         public static bool SetRichPresence(string pchKey, string pchValue)
         {
-            SteamClient.Check();
+            SteamHost.Check();
             if (string.IsNullOrEmpty(pchKey)) return false;
-            var presence = SteamClient.Stored.richPresence;
+            var presence = SteamHost.Stored.richPresence;
             if (string.IsNullOrEmpty(pchValue)) presence.Remove(pchKey);
             else presence[pchKey] = pchValue;
-            SteamClient.Save();
-            SteamClient.Print($"rich presence {pchKey} = \"{pchValue}\"");
+            SteamHost.Save();
+            SteamHost.Print($"rich presence {pchKey} = \"{pchValue}\"");
             return true;
         }
 
         public static void ClearRichPresence()
         {
-            SteamClient.Check();
-            SteamClient.Stored.richPresence.Clear();
-            SteamClient.Save();
-            SteamClient.Print("rich presence cleared");
+            SteamHost.Check();
+            SteamHost.Stored.richPresence.Clear();
+            SteamHost.Save();
+            SteamHost.Print("rich presence cleared");
         }
 
         public static string GetFriendRichPresence(CSteamID steamIDFriend, string pchKey)
         {
-            SteamClient.Check();
-            if (steamIDFriend.m_SteamID != SteamClient.User.m_SteamID) return "";
-            return SteamClient.Stored.richPresence.TryGetValue(pchKey, out string value) ? value : "";
+            SteamHost.Check();
+            if (steamIDFriend.m_SteamID != SteamHost.User.m_SteamID) return "";
+            return SteamHost.Stored.richPresence.TryGetValue(pchKey, out string value) ? value : "";
         }
     }
 
@@ -148,22 +148,22 @@ namespace Steamworks
     {
         public static bool Init(bool bExplicitlyCallRunFrame)
         {
-            SteamClient.Check();
-            if (!SteamClient.InputInitialized)
+            SteamHost.Check();
+            if (!SteamHost.InputInitialized)
             {
-                SteamClient.InputInitialized = true;
-                SteamClient.Print("input started");
+                SteamHost.InputInitialized = true;
+                SteamHost.Print("input started");
             }
             return true;
         }
 
         public static bool Shutdown()
         {
-            SteamClient.Check();
-            if (SteamClient.InputInitialized)
+            SteamHost.Check();
+            if (SteamHost.InputInitialized)
             {
-                SteamClient.InputInitialized = false;
-                SteamClient.Print("input shut down");
+                SteamHost.InputInitialized = false;
+                SteamHost.Print("input shut down");
             }
             return true;
         }

@@ -35,7 +35,6 @@ namespace UnityEngine
         public static string productName = "Game";
         public static string version = "1.0.0";
         public static int targetFrameRate = -1;
-        public static bool isPlaying => true;
 
         public static RuntimePlatform platform
         {
@@ -55,11 +54,6 @@ namespace UnityEngine
             UnityHost.OpenedUrls.Add(url);
             Console.WriteLine("[OpenURL] " + url);
         }
-
-        public static void Quit()
-        {
-            UnityHost.QuitRequested = true;
-        }
     }
 
     public static class Screen
@@ -69,12 +63,6 @@ namespace UnityEngine
         public static int width = 1920;
         public static int height = 1080;
         public static FullScreenMode fullScreenMode = FullScreenMode.FullScreenWindow;
-
-        public static bool fullScreen
-        {
-            get { return fullScreenMode != FullScreenMode.Windowed; }
-            set { fullScreenMode = value ? FullScreenMode.FullScreenWindow : FullScreenMode.Windowed; }
-        }
 
         public static void SetResolution(int w, int h, bool fullscreen)
         {
@@ -96,7 +84,6 @@ namespace UnityEngine
         public static float unscaledTime { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static int frameCount { get; internal set; }
         public static float timeScale = 1f;
     }
@@ -120,7 +107,6 @@ namespace UnityEngine
         public static void LogError(object message) => UnityHost.WriteLog("Error: ", message);
         public static void LogError(object message, Object context) => UnityHost.WriteLog("Error: ", message);
         public static void LogException(Exception exception) => UnityHost.WriteLog("Exception: ", exception);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
     }
 
     /// <summary>Kept in PlayerPrefs.json in the persistent data path, written on every change.</summary>
@@ -169,18 +155,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "")
         {
             return Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue;
-        }
-
-        public static void DeleteKey(string key)
-        {
-            Values.Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
         }
 
         public static void Save()

@@ -8,7 +8,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     [Serializable]
     public class PersistentCall
@@ -21,8 +20,6 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         [SerializeField] private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
-
-        public int GetPersistentEventCount() => m_PersistentCalls.Count;
 
         /// <summary>Adds a call as the inspector would store it (the host wires scenes with this).</summary>
         public void AddPersistentListener(Object target, string methodName)

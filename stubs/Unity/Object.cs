@@ -105,11 +105,6 @@ namespace UnityEngine
             return UnityHost.Clone(original, null);
         }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return UnityHost.FindObjectsOfType<T>().FirstOrDefault();
-        }
-
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             return UnityHost.FindObjectsOfType<T>().ToArray();
@@ -218,12 +213,6 @@ namespace UnityEngine
             return null;
         }
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             return components.Where(c => !c.destroyed).OfType<T>().ToArray();
@@ -254,19 +243,6 @@ namespace UnityEngine
             }
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                T c = t.gameObject.GetComponent<T>();
-                if (c != null)
-                {
-                    return c;
-                }
-            }
-            return default;
-        }
-
         /// <summary>Calls the named method on every component that has it, as Unity's SendMessage.</summary>
         public void SendMessage(string methodName, object value = null)
         {
@@ -276,15 +252,6 @@ namespace UnityEngine
             }
         }
 
-        public static GameObject Find(string name)
-        {
-            return UnityHost.Find(name);
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return UnityHost.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-        }
     }
 
     public class Component : Object
@@ -334,11 +301,6 @@ namespace UnityEngine
             return go.GetComponent(type);
         }
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            return go.TryGetComponent(out component);
-        }
-
         public T[] GetComponents<T>()
         {
             return go.GetComponents<T>();
@@ -352,11 +314,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             return go.GetComponentsInChildren<T>(includeInactive);
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            return go.GetComponentInParent<T>();
         }
 
         public void SendMessage(string methodName, object value = null)
@@ -412,11 +369,6 @@ namespace UnityEngine
         public void StopAllCoroutines()
         {
             UnityHost.StopAllCoroutines(this);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 

@@ -43,30 +43,6 @@ namespace UnityEngine
             get { return parentValue == null ? this : parentValue.root; }
         }
 
-        public int childCount
-        {
-            get { return children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return children[index];
-        }
-
-        public int GetSiblingIndex()
-        {
-            return parentValue == null ? 0 : parentValue.children.IndexOf(this);
-        }
-
-        public void SetAsLastSibling()
-        {
-            if (parentValue != null)
-            {
-                parentValue.children.Remove(this);
-                parentValue.children.Add(this);
-            }
-        }
-
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
             if (newParent == parentValue)
@@ -102,18 +78,6 @@ namespace UnityEngine
         {
             get { return parentValue == null ? m_LocalPosition : parentValue.TransformPoint(m_LocalPosition); }
             set { m_LocalPosition = parentValue == null ? value : parentValue.InverseTransformPoint(value); }
-        }
-
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
-        public Vector3 localEulerAngles
-        {
-            get { return m_LocalRotation.eulerAngles; }
-            set { m_LocalRotation = Quaternion.Euler(value); }
         }
 
         public Vector3 forward
@@ -178,12 +142,6 @@ namespace UnityEngine
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
-
-        public Vector2 anchoredPosition
-        {
-            get { return localPosition; }
-            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        }
 
         public Rect rect
         {

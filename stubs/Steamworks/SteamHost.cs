@@ -1,4 +1,4 @@
-// The stand-in Steam client behind the Steamworks stand-in: the signed-in user's achievements, stats and
+// The stand-in Steam client (host side) behind the Steamworks stand-in: the signed-in user's achievements, stats and
 // rich presence (kept in steam_user.json in the persistent data path), the achievement and stat schema the
 // app was given, the queue of posted callbacks, and the Deck's gamepad keyboard, whose text the host types.
 using System;
@@ -12,7 +12,7 @@ using UnityEngine;
 namespace Steamworks
 {
     /// <summary>Host side of the Steam stand-in (what Steamworks' partner site and the Steam client do).</summary>
-    public static class SteamClient
+    public static class SteamHost
     {
         public const uint DefaultAppId = 480;
         public static readonly CSteamID User = new CSteamID(76561198000000001UL);
@@ -43,7 +43,7 @@ namespace Steamworks
             public Dictionary<string, string> richPresence { get; set; } = new Dictionary<string, string>();
         }
 
-        static SteamClient()
+        static SteamHost()
         {
             UnityHost.Resetting += () =>
             {
