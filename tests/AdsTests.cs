@@ -17,8 +17,7 @@ using Xunit;
 public class AdsTests : IDisposable
 {
     private readonly string catalog = Path.Combine(Path.GetTempPath(), "catalog-" + Guid.NewGuid().ToString("N") + ".json");
-    private Process server;
-    private int requests;
+    private TestServers server;
 
     static PersistentGameAdManager Ads => PersistentGameAdManager.Instance;
     static string CacheFile => Path.Combine(Application.persistentDataPath, "gameads_cache.json");
@@ -49,12 +48,12 @@ public class AdsTests : IDisposable
         StartServer();
         TestScene.Start();
         Assert.True(UnityHost.RunUntil(Idle));
-        Assert.Equal(1, requests);
+        Assert.Equal(1, server.AdRequests);
 
         TestScene.Restart();
         Assert.Equal(6, Program.AdTiles().Count);
         Assert.True(UnityHost.GetField<bool>(Ads, "isDownloadComplete"));
-        Assert.True(UnityHost.RunUntil(() => requests == 2 && !Ads.IsDownloading));
+        Assert.True(UnityHost.RunUntil(() => server.AdRequests == 2 && !Ads.IsDownloading));
 
         var saved = JsonUtility.FromJson<SavedGameAdsData>(File.ReadAllText(CacheFile));
         saved.timestamp -= 25 * 3600;
@@ -69,7 +68,7 @@ public class AdsTests : IDisposable
     [Fact]
     public void FailuresRetryStopFallBackOrKeepTheShownList()
     {
-        Environment.SetEnvironmentVariable("UNITY_URL_MAP", "https://api.gamecatalog.example/=http://127.0.0.1:" + FreePort() + "/");
+        Environment.SetEnvironmentVariable("UNITY_URL_MAP", "https://api.gamecatalog.example/=http://127.0.0.1:" + TestServers.FreePort() + "/");
         GameScene scene = TestScene.Start();
         int failed = 0, closed = 0;
         Ads.OnRetryFailed += () => failed++;
@@ -174,46 +173,14 @@ public class AdsTests : IDisposable
         {
             File.Copy(Path.Combine(Root(), "stubs", "Servers", "catalog.json"), catalog);
         }
-        int port = FreePort();
-        string bin = Path.Combine(Root(), "stubs", "Servers", "bin");
-        string dll = new[] { AppContext.BaseDirectory, Path.Combine(AppContext.BaseDirectory, "..", "..", "Servers", new DirectoryInfo(AppContext.BaseDirectory).Name) }
-            .Concat(Directory.Exists(bin) ? Directory.GetDirectories(bin, "net*", SearchOption.AllDirectories) : new string[0])
-            .Select(d => Path.Combine(d, "Servers.dll")).FirstOrDefault(File.Exists);
-        var info = new ProcessStartInfo("dotnet", dll != null ? $"\"{dll}\" {port}" : $"run --project \"{Path.Combine(Root(), "stubs", "Servers")}\" -- {port}")
-        {
-            RedirectStandardOutput = true,
-            UseShellExecute = false,
-        };
-        info.Environment["CATALOG_FILE"] = catalog;
-        info.Environment["WEBHOOK_LOG"] = Path.Combine(Path.GetTempPath(), "webhook-" + port + ".jsonl");
-        server = Process.Start(info);
-        var ready = new System.Threading.ManualResetEventSlim();
-        server.OutputDataReceived += (s, e) =>
-        {
-            if (e.Data?.StartsWith("[ads] getGames") == true) System.Threading.Interlocked.Increment(ref requests);
-            if (e.Data?.StartsWith("Servers listening") == true) ready.Set();
-        };
-        server.BeginOutputReadLine();
-        Assert.True(ready.Wait(TimeSpan.FromSeconds(60)), "the stand-in servers did not start");
-        Environment.SetEnvironmentVariable("UNITY_URL_MAP", $"https://api.gamecatalog.example/=http://127.0.0.1:{port}/");
+        Environment.SetEnvironmentVariable("CATALOG_FILE", catalog);
+        server = new TestServers();
     }
 
     private void StopServer()
     {
-        if (server != null && !server.HasExited)
-        {
-            server.Kill();
-            server.WaitForExit();
-        }
-    }
-
-    private static int FreePort()
-    {
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-        listener.Stop();
-        return port;
+        server?.Dispose();
+        server = null;
     }
 
     private static string Root([CallerFilePath] string path = "") => Path.GetDirectoryName(Path.GetDirectoryName(path));
@@ -222,6 +189,7 @@ public class AdsTests : IDisposable
     {
         StopServer();
         Environment.SetEnvironmentVariable("UNITY_URL_MAP", null);
+        Environment.SetEnvironmentVariable("CATALOG_FILE", null);
         File.Delete(catalog);
     }
 }

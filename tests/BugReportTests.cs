@@ -14,68 +14,19 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-/// <summary>Runs the stand-in servers' built program on a free port for the bug report tests.</summary>
-public sealed class WebhookServer : IDisposable
-{
-    private readonly Process process;
-    public readonly int Port;
-
-    public WebhookServer()
-    {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        Port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        var start = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, UseShellExecute = false };
-        start.ArgumentList.Add(FindServers());
-        start.ArgumentList.Add(Port.ToString());
-        start.Environment["WEBHOOK_LOG"] = Path.Combine(Path.GetTempPath(), $"webhook-{Port}.jsonl");
-        process = Process.Start(start);
-        process.BeginOutputReadLine();
-        for (int i = 0; i < 200 && Posts() == null; i++)
-        {
-            System.Threading.Thread.Sleep(50);
-        }
-    }
-
-    /// <summary>The built Servers.dll: in the artifacts folder beside the tests, or in stubs/Servers/bin.</summary>
-    private static string FindServers([CallerFilePath] string here = "")
-    {
-        string[] candidates =
-        {
-            Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../Servers/debug/Servers.dll")),
-            Path.Combine(Path.GetDirectoryName(here), "../stubs/Servers/bin/Debug/net10.0/Servers.dll"),
-        };
-        return candidates.FirstOrDefault(File.Exists) ?? throw new FileNotFoundException("Build stubs/Servers first");
-    }
-
-    public JsonArray Posts()
-    {
-        using var http = new HttpClient();
-        try { return JsonNode.Parse(http.GetStringAsync($"http://127.0.0.1:{Port}/api/webhooks/posts").Result) as JsonArray; }
-        catch (AggregateException) { return null; }
-    }
-
-    public void Dispose()
-    {
-        process.Kill();
-        process.Dispose();
-    }
-}
-
 /// <summary>Job 27: the debug panel captures the screen and posts the bug report to the stand-in Discord webhook.</summary>
-public class BugReportTests : IClassFixture<WebhookServer>
+public class BugReportTests : IClassFixture<TestServers>
 {
-    private readonly WebhookServer server;
+    private readonly TestServers server;
 
-    public BugReportTests(WebhookServer server)
+    public BugReportTests(TestServers server)
     {
         this.server = server;
     }
 
     private GameScene Open()
     {
-        Environment.SetEnvironmentVariable("UNITY_URL_MAP", $"https://discord.com/=http://127.0.0.1:{server.Port}/");
+        TestServers.MapUrls(server.Port);
         GameScene scene = TestScene.Start();
         Host.Run("fsm PlayMakerOpenDebugPanel");
         return scene;
@@ -106,7 +57,7 @@ public class BugReportTests : IClassFixture<WebhookServer>
     public void EnterWithAnEmptyFieldSendsNothingAndPlaysTheFullSound()
     {
         GameScene scene = Open();
-        int before = server.Posts().Count;
+        int before = server.WebhookPosts().Count;
         Host.Run("click BugEnterButton");
         Assert.Contains("event:/UI/Full", FmodHost.Playing);
         Assert.Same(scene.bugReport.inputField_Title.gameObject, Selected);
@@ -115,7 +66,7 @@ public class BugReportTests : IClassFixture<WebhookServer>
         Host.Run("click BugEnterButton");
         Assert.Same(scene.bugReport.inputField_Description.gameObject, Selected);
         UnityHost.Run(0.5f);
-        Assert.Equal(before, server.Posts().Count);
+        Assert.Equal(before, server.WebhookPosts().Count);
         Assert.Empty(UnityHost.OpenedUrls);
     }
 
@@ -165,12 +116,12 @@ public class BugReportTests : IClassFixture<WebhookServer>
 
     private JsonObject Send(string title, string description)
     {
-        int before = server.Posts().Count;
+        int before = server.WebhookPosts().Count;
         Host.Run($"set BugTitleField {title}");
         Host.Run($"set BugDescriptionField {description}");
         Host.Run("click BugEnterButton");
         Assert.True(UnityHost.RunUntil(() => UnityHost.OpenedUrls.Count > 0, 10));
-        JsonArray posts = server.Posts();
+        JsonArray posts = server.WebhookPosts();
         Assert.Equal(before + 1, posts.Count);
         return posts[before].AsObject();
     }

@@ -32,6 +32,11 @@ public static class TestScene
     public static GameScene Restart()
     {
         UnityHost.Echo = false;
+        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("UNITY_URL_MAP")))
+        {
+            // No test sends anything off this machine: without a server the addresses go to a closed port.
+            TestServers.MapUrls(TestServers.FreePort());
+        }
         UnityHost.Reset(dataPath, persistentPath);
         ResetStatics();
         GameScene.Boot();
