@@ -27,7 +27,7 @@ public partial class GameScene
         adCloseButton = MakeUI("AdClose", adPanel.transform, 80, 80, typeof(Image), typeof(Button)).GetComponent<Button>();
 
         adManager = managerObject.AddComponent<GameAdManager>();
-        adManager.brand = "Calnelia";
+        adManager.brand = "ExampleStudio";
         adManager.language = "English";
         adManager.gameID = "1003";
         Set(adManager, "adItemPrefab", adItemPrefab);

@@ -25,7 +25,7 @@ public partial class GameScene
     /// <summary>Emotes each figure has; Oswin has no Smile or Surprised.</summary>
     private static readonly Dictionary<CHARACTER_TYPE, CHARACTER_ACTION_TYPE[]> FigureEmotes = new Dictionary<CHARACTER_TYPE, CHARACTER_ACTION_TYPE[]>
     {
-        { CHARACTER_TYPE.Calnelia, (CHARACTER_ACTION_TYPE[])Enum.GetValues(typeof(CHARACTER_ACTION_TYPE)) },
+        { CHARACTER_TYPE.Aster, (CHARACTER_ACTION_TYPE[])Enum.GetValues(typeof(CHARACTER_ACTION_TYPE)) },
         { CHARACTER_TYPE.Mira, (CHARACTER_ACTION_TYPE[])Enum.GetValues(typeof(CHARACTER_ACTION_TYPE)) },
         { CHARACTER_TYPE.Oswin, new[] { CHARACTER_ACTION_TYPE.Normal, CHARACTER_ACTION_TYPE.Angry, CHARACTER_ACTION_TYPE.Sad } },
         { CHARACTER_TYPE.Lutz, (CHARACTER_ACTION_TYPE[])Enum.GetValues(typeof(CHARACTER_ACTION_TYPE)) },

@@ -87,14 +87,14 @@ public class AdsTests : IDisposable
         UnityHost.Run(12);
         Assert.Equal((10, false, 1), (Ads.CurrentRetryCount, Ads.IsRetrying, failed));
 
-        Ads.FetchGameAds("Calnelia", "English", "1003");
+        Ads.FetchGameAds("ExampleStudio", "English", "1003");
         Assert.True(UnityHost.RunUntil(() => failed == 2, 120));
         Assert.Equal(10, Ads.CurrentRetryCount);
         Assert.False(File.Exists(CacheFile));
 
         // With a cache on disk but not used first, the retries end in the cache.
         StartServer();
-        Ads.FetchGameAds("Calnelia", "English", "1003");
+        Ads.FetchGameAds("ExampleStudio", "English", "1003");
         Assert.True(UnityHost.RunUntil(Idle));
         List<GameAdInfo> shown = Ads.GameAds;
         StopServer();
@@ -102,7 +102,7 @@ public class AdsTests : IDisposable
         Ads.SetUseLocalCache(false);
         int loaded = 0;
         Ads.OnCacheLoaded += () => loaded++;
-        Ads.FetchGameAds("Calnelia", "English", "1003");
+        Ads.FetchGameAds("ExampleStudio", "English", "1003");
         Assert.True(UnityHost.RunUntil(() => loaded == 1, 20));
         Assert.True(Ads.IsUsingCachedData);
         Assert.Equal(shown.Select(a => a.link), Ads.GameAds.Select(a => a.link));
@@ -110,7 +110,7 @@ public class AdsTests : IDisposable
         // A failure while the cache shows keeps it, with no retry.
         Ads.SetUseLocalCache(true);
         int done = 0;
-        Ads.FetchGameAds("Calnelia", "English", "1003", 6, () => done++);
+        Ads.FetchGameAds("ExampleStudio", "English", "1003", 6, () => done++);
         Assert.True(UnityHost.RunUntil(() => done == 2));
         Assert.True(Ads.IsUsingCachedData);
         Assert.False(Ads.IsRetrying);

@@ -40,11 +40,11 @@ public class DialogueTests
         Assert.True(scene.dialoguePanel.isShow);
         Assert.StartsWith("The lamps", scene.dialogueText.text);
         Assert.NotEqual("The lamps are lit. <b>Welcome</b> back!", scene.dialogueText.text);
-        Assert.Equal("Calnelia", scene.dialogueName.text);
+        Assert.Equal("Aster", scene.dialogueName.text);
         Assert.Equal(0.93f, scene.dialogueName.color.r, 3);
-        Assert.Equal(new[] { "Slot0_Calnelia", "Slot1_Mira" }, ActiveFigures(scene));
-        Assert.Equal("Smile", Track("Slot0_Calnelia", 1));
-        Assert.Equal("Show", Track("Slot0_Calnelia", 2));
+        Assert.Equal(new[] { "Slot0_Aster", "Slot1_Mira" }, ActiveFigures(scene));
+        Assert.Equal("Smile", Track("Slot0_Aster", 1));
+        Assert.Equal("Show", Track("Slot0_Aster", 2));
         Assert.Equal("Hide", Track("Slot1_Mira", 2));
         Assert.True(AudioManager.Instance.CheckDialogSoundIsPlaying());
 
@@ -52,12 +52,12 @@ public class DialogueTests
         Submit();
         Assert.Equal("The lamps are lit. <b>Welcome</b> back!", scene.dialogueText.text);
         Submit();
-        Assert.Equal("Calnelia", scene.dialogueName.text);
+        Assert.Equal("Aster", scene.dialogueName.text);
         UnityHost.Run(1f);
         Submit();
         Assert.Equal("Mira", scene.dialogueName.text);
         Assert.Equal("Surprised", Track("Slot1_Mira", 1));
-        Assert.Equal("Hide", Track("Slot0_Calnelia", 2));
+        Assert.Equal("Hide", Track("Slot0_Aster", 2));
 
         UnityHost.Run(2f);
         Submit();
@@ -83,7 +83,7 @@ public class DialogueTests
         GameScene scene = TestScene.Start();
         Type("send DialoguePanel Test");
         UnityHost.Run(0.1f);
-        Assert.Equal("Calnelia", scene.dialogueName.text);
+        Assert.Equal("Aster", scene.dialogueName.text);
         Assert.True(scene.dialoguePanel.isShow);
 
         // Auto-run: each line goes on a second after its text and voice have ended.

@@ -4,7 +4,7 @@
 public enum CHARACTER_TYPE
 {
     Null = 0,
-    Calnelia,
+    Aster,
     Mira,
     Oswin,
     Lutz,

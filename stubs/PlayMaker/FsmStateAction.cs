@@ -39,24 +39,8 @@ namespace HutongGames.PlayMaker
         }
     }
 
-    /// <summary>An action that works on a component of a target object, cached between calls.</summary>
+    /// <summary>An action that works on a component of a target object.</summary>
     public abstract class ComponentAction<T> : FsmStateAction where T : Component
     {
-        protected GameObject cachedGameObject;
-        protected T cachedComponent;
-
-        protected bool UpdateCache(GameObject go)
-        {
-            if (go == null)
-            {
-                return false;
-            }
-            if (cachedComponent == null || cachedGameObject != go)
-            {
-                cachedGameObject = go;
-                cachedComponent = go.GetComponent<T>();
-            }
-            return cachedComponent != null;
-        }
     }
 }

@@ -22,11 +22,6 @@ public class PlayMakerFSM : MonoBehaviour
 
     public string FsmName => fsm.Name;
 
-    public void SendEvent(string eventName)
-    {
-        Fsm.Event(eventName);
-    }
-
     private void Start()
     {
         Fsm.Start();

@@ -129,11 +129,8 @@ namespace HutongGames.PlayMaker
             return variables.OfType<T>().FirstOrDefault(v => v.Name == name);
         }
 
-        public FsmBool FindFsmBool(string name) => Find<FsmBool>(name);
         public FsmString FindFsmString(string name) => Find<FsmString>(name);
         public FsmVector2 FindFsmVector2(string name) => Find<FsmVector2>(name);
-        public FsmFloat FindFsmFloat(string name) => Find<FsmFloat>(name);
-        public FsmInt FindFsmInt(string name) => Find<FsmInt>(name);
 
         /// <summary>As PlayMaker: a missing variable gives a new one of that name that belongs to no set.</summary>
         public FsmBool GetFsmBool(string name) => Find<FsmBool>(name) ?? new FsmBool(name);

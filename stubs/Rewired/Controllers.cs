@@ -43,7 +43,6 @@ namespace Rewired
             type = ControllerType.Joystick;
         }
 
-        public bool supportsVibration => true;
         public int vibrationMotorCount => levels.Length;
 
         /// <summary>Sets a motor's level for duration seconds; a duration of 0 or less runs until changed.</summary>

@@ -28,11 +28,6 @@ namespace Rewired
             return ActionDown(actionName, Time.frameCount) && !ActionDown(actionName, Time.frameCount - 1);
         }
 
-        public bool GetButtonUp(string actionName)
-        {
-            return !ActionDown(actionName, Time.frameCount) && ActionDown(actionName, Time.frameCount - 1);
-        }
-
         /// <summary>Vibrates every pad of this player.</summary>
         public void SetVibration(int motorIndex, float motorLevel, float duration)
         {

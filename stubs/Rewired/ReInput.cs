@@ -59,7 +59,6 @@ namespace Rewired
             private readonly List<Player> all = new List<Player> { new Player(0, "Player0") };
 
             public IList<Player> AllPlayers => all;
-            public int playerCount => all.Count;
 
             public Player GetPlayer(int playerId) => all.FirstOrDefault(p => p.id == playerId);
             public Player GetPlayer(string name) => all.FirstOrDefault(p => p.name == name);

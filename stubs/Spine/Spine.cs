@@ -50,8 +50,6 @@ namespace Spine
         public float TrackTime { get; set; }
         public float MixDuration { get; set; }
         public TrackEntry Next => next;
-        /// <summary>The entry this one is mixing from (it keeps playing until MixDuration has passed).</summary>
-        public TrackEntry MixingFrom => mixingFrom;
 
         /// <summary>Raised each time the animation reaches its end (every loop when looping).</summary>
         public event AnimationState.TrackEntryDelegate Complete;

@@ -42,7 +42,6 @@ namespace Steamworks
 
     public struct InputHandle_t
     {
-        public ulong m_InputHandle;
     }
 
     /// <summary>A game id; for a Steam app it is the app id in the low 24 bits.</summary>
@@ -64,10 +63,7 @@ namespace Steamworks
     public struct UserAchievementStored_t
     {
         public ulong m_nGameID;
-        public bool m_bGroupAchievement;
         public string m_rgchAchievementName;
-        public uint m_nCurProgress;
-        public uint m_nMaxProgress;
     }
 
     public struct GamepadTextInputDismissed_t

@@ -4,12 +4,6 @@ using StandIn;
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public int buildIndex;
-        public string name;
-    }
-
     public static class SceneManager
     {
         public static void LoadScene(int sceneBuildIndex)
@@ -22,9 +16,5 @@ namespace UnityEngine.SceneManagement
             UnityHost.PendingScene = sceneBuildIndex;
         }
 
-        public static Scene GetActiveScene()
-        {
-            return new Scene { buildIndex = UnityHost.ActiveScene, name = UnityHost.Scenes.TryGetValue(UnityHost.ActiveScene, out var s) ? s.name : "" };
-        }
     }
 }

@@ -23,7 +23,6 @@ namespace UnityEngine.Networking
         }
 
         private static readonly HttpClient client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
-        private readonly Dictionary<string, string> headers = new Dictionary<string, string>();
         private readonly CancellationTokenSource cancel = new CancellationTokenSource();
         private HttpContent content;
         private UnityWebRequestAsyncOperation operation;
@@ -61,11 +60,6 @@ namespace UnityEngine.Networking
             return HttpUtility.UrlEncode(s);
         }
 
-        public void SetRequestHeader(string name, string value)
-        {
-            headers[name] = value;
-        }
-
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (operation != null)
@@ -74,14 +68,6 @@ namespace UnityEngine.Networking
             }
             operation = new UnityWebRequestAsyncOperation(this);
             var message = new HttpRequestMessage(new HttpMethod(method), UrlMap.Apply(url)) { Content = content };
-            foreach (var h in headers)
-            {
-                if (!message.Headers.TryAddWithoutValidation(h.Key, h.Value) && content != null)
-                {
-                    content.Headers.Remove(h.Key);
-                    content.Headers.TryAddWithoutValidation(h.Key, h.Value);
-                }
-            }
             int seconds = timeout;
             UnityHost.BeginIO();
             Task.Run(() => Send(message, seconds));

@@ -25,7 +25,6 @@ namespace UnityEngine
         {
             if (targetTexture != null)
             {
-                targetTexture.Touch();
                 Array.Fill(targetTexture.pixels, backgroundColor);
             }
         }

@@ -31,10 +31,7 @@ namespace UnityEngine
         public int depth { get; private set; }
         public RenderTextureFormat format { get; private set; }
         public int antiAliasing { get; set; } = 1;
-        /// <summary>False after Release until the target is drawn to again.</summary>
-        public bool IsCreated() => created;
 
-        private bool created;
         private bool temporary;
 
         public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default)
@@ -46,7 +43,6 @@ namespace UnityEngine
             this.depth = depth;
             this.format = format;
             Resize(width, height);
-            created = true;
         }
 
         /// <summary>The target that ReadPixels reads and GL draws to (null = the screen).</summary>
@@ -56,16 +52,10 @@ namespace UnityEngine
             set { activeTexture = value; }
         }
 
-        /// <summary>Frees the pixel memory; drawing to it again recreates it, cleared.</summary>
+        /// <summary>Frees the pixels: the target reads as cleared.</summary>
         public void Release()
         {
             pixels = new Color[width * height];
-            created = false;
-        }
-
-        internal void Touch()
-        {
-            created = true;
         }
 
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default)
@@ -102,7 +92,6 @@ namespace UnityEngine
             {
                 return;
             }
-            dest.Touch();
             for (int y = 0; y < dest.height; y++)
             {
                 for (int x = 0; x < dest.width; x++)
@@ -121,7 +110,6 @@ namespace UnityEngine
             RenderTexture rt = RenderTexture.active;
             if (clearColor && rt != null)
             {
-                rt.Touch();
                 Array.Fill(rt.pixels, backgroundColor);
             }
         }

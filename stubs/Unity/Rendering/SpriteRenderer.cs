@@ -32,10 +32,6 @@ namespace UnityEngine
             return floats.TryGetValue(name, out float v) ? v : 0f;
         }
 
-        public bool HasProperty(string name)
-        {
-            return floats.ContainsKey(name);
-        }
     }
 
     public class SpriteRenderer : Component

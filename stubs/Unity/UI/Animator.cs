@@ -58,8 +58,6 @@ namespace UnityEngine
         /// <summary>The playing state's name (a host convenience; Unity gives hashes only).</summary>
         public string currentStateName => state?.name;
 
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => Info(state);
-
         /// <summary>Jumps to a state (leaving the one that plays) at the given normalized time.</summary>
         public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
         {

@@ -24,7 +24,6 @@ namespace UnityEngine.EventSystems
         }
 
         public bool used { get; private set; }
-        public GameObject selectedObject => system?.currentSelectedGameObject;
         public void Use() => used = true;
     }
 
@@ -38,7 +37,6 @@ namespace UnityEngine.EventSystems
         public GameObject pointerPress;
         public InputButton button;
         public Vector2 position;
-        public int clickCount = 1;
     }
 
     public class UIBehaviour : MonoBehaviour

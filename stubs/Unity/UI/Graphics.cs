@@ -21,14 +21,10 @@ namespace UnityEngine.UI
             set { m_RaycastTarget = value; }
         }
 
-        public RectTransform rectTransform => transform as RectTransform;
-
-        public virtual void SetAllDirty() { }
     }
 
     public abstract class MaskableGraphic : Graphic
     {
-        public bool maskable = true;
     }
 
     public class Image : MaskableGraphic
@@ -41,7 +37,6 @@ namespace UnityEngine.UI
             set { m_Sprite = value; }
         }
 
-        public bool preserveAspect;
     }
 
     public class Text : MaskableGraphic
@@ -61,15 +56,11 @@ namespace UnityEngine.UI
             set { m_Font = value; }
         }
 
-        public int fontSize = 14;
     }
 
     /// <summary>Scales a canvas to the screen; matchWidthOrHeight weighs width (0) against height (1).</summary>
     public class CanvasScaler : UIBehaviour
     {
-        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
-
-        public ScaleMode uiScaleMode = ScaleMode.ScaleWithScreenSize;
         public Vector2 referenceResolution = new Vector2(1920, 1080);
 
         [Range(0, 1)]
@@ -98,15 +89,12 @@ namespace UnityEngine
 {
     public sealed class Canvas : Behaviour
     {
-        public int sortingOrder;
-        public bool overrideSorting;
     }
 
     public sealed class CanvasGroup : Behaviour
     {
         [SerializeField] private float m_Alpha = 1f;
         public bool interactable = true;
-        public bool blocksRaycasts = true;
 
         public float alpha
         {

@@ -31,20 +31,15 @@ namespace UnityEngine.UI
             set { SetText(value, true); }
         }
 
-        public void SetTextWithoutNotify(string value) => SetText(value, false);
-
         public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; } }
         public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value; } }
         public LineType lineType { get { return m_LineType; } set { m_LineType = value; } }
-        public bool multiLine => m_LineType != LineType.SingleLine;
         public SubmitEvent onSubmit { get { return m_OnSubmit; } set { m_OnSubmit = value; } }
         public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
         public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
         /// <summary>True while selected, as the field takes typing when it has the focus.</summary>
         public bool isFocused { get; private set; }
-
-        public void ActivateInputField() => Select();
 
         public void DeactivateInputField()
         {

@@ -16,8 +16,6 @@ namespace UnityEngine.UI
 
         [SerializeField] private RectTransform m_Content;
         [SerializeField] private RectTransform m_Viewport;
-        public bool horizontal = true;
-        public bool vertical = true;
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }

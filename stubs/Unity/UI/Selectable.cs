@@ -151,7 +151,6 @@ namespace UnityEngine.UI
 
         [SerializeField] private float m_MinValue;
         [SerializeField] private float m_MaxValue = 1f;
-        [SerializeField] private bool m_WholeNumbers;
         [SerializeField] private float m_Value;
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
@@ -173,22 +172,10 @@ namespace UnityEngine.UI
             set { m_MaxValue = value; Set(m_Value, true); }
         }
 
-        public bool wholeNumbers
-        {
-            get { return m_WholeNumbers; }
-            set { m_WholeNumbers = value; Set(m_Value, true); }
-        }
-
         public float value
         {
             get { return m_Value; }
             set { Set(value, true); }
-        }
-
-        public float normalizedValue
-        {
-            get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0 : Mathf.InverseLerp(m_MinValue, m_MaxValue, m_Value); }
-            set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
         }
 
         public void SetValueWithoutNotify(float input) => Set(input, false);
@@ -196,10 +183,6 @@ namespace UnityEngine.UI
         private void Set(float input, bool notify)
         {
             float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-            if (m_WholeNumbers)
-            {
-                v = Mathf.Round(v);
-            }
             if (m_Value == v)
             {
                 return;

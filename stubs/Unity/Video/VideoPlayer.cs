@@ -37,11 +37,6 @@ namespace UnityEngine.Video
             isPlaying = true;
         }
 
-        public void Pause()
-        {
-            isPlaying = false;
-        }
-
         /// <summary>Moves one frame on at once and pauses, as Unity does.</summary>
         public void StepForward()
         {
