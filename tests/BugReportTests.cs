@@ -87,6 +87,7 @@ public class BugReportTests : IClassFixture<TestServers>
         Assert.EndsWith("\nDescription:\n" + description, content);
         Assert.Equal(new[] { "1429762141161783386", "1430470604904992859" }, post["applied_tags"].AsArray().Select(t => (string)t));
         Assert.Equal(new[] { "image.png", "LogFiles.zip" }, post["files"].AsArray().Select(f => (string)f["name"]));
+        Assert.Equal(new[] { "Player.log", SaveManager.SaveFileName, "systemInfo.txt" }, post["files"][1]["entries"].AsArray().Select(e => (string)e).OrderBy(e => e, StringComparer.Ordinal));
         Assert.Contains(UnityHost.Logs, l => l.Contains("附加 EasySave3"));
 
         string url = UnityHost.OpenedUrls.Single();
@@ -104,6 +105,7 @@ public class BugReportTests : IClassFixture<TestServers>
         GameData.playerData.IsDemoVersion = true;
         JsonObject withoutSave = Send("Demo", "no save");
         Assert.Equal("1463442684470497340", (string)withoutSave["applied_tags"][1]);
+        Assert.Equal(2, withoutSave["files"][1]["entries"].AsArray().Count);
         Assert.Contains(UnityHost.Logs, l => l.Contains("找不到指定的存檔檔案"));
 
         // Nothing listens on the webhook's address: the post fails and no page is opened.

@@ -94,7 +94,14 @@ app.MapPost("/api/webhooks/{id}/{token}", async (HttpRequest req, string id, str
     foreach (IFormFile file in form.Files)
     {
         string name = string.IsNullOrEmpty(file.FileName) ? file.Name : file.FileName;
-        files.Add(new JsonObject { ["name"] = name, ["size"] = file.Length });
+        var entry = new JsonObject { ["name"] = name, ["size"] = file.Length };
+        if (name.EndsWith(".zip", StringComparison.OrdinalIgnoreCase))
+        {
+            // A zip's entry names are kept too, so a reader can see what it held.
+            using var zip = new ZipArchive(file.OpenReadStream(), ZipArchiveMode.Read);
+            entry["entries"] = new JsonArray(zip.Entries.Select(e => (JsonNode)e.FullName).ToArray());
+        }
+        files.Add(entry);
     }
     var post = new JsonObject
     {

@@ -6,11 +6,18 @@ namespace StandIn
 {
     public static class UrlMap
     {
+        /// <summary>Without the setting, the game's two services go to the stand-in servers' default port.</summary>
+        public const string Default = "https://api.gamecatalog.example/=http://127.0.0.1:5080/;https://discord.com/=http://127.0.0.1:5080/";
+
         /// <summary>Replaces the first matching "from" prefix of url by its "to"; read anew on each call.</summary>
         public static string Apply(string url)
         {
             string map = Environment.GetEnvironmentVariable("UNITY_URL_MAP");
-            if (string.IsNullOrEmpty(map) || url == null)
+            if (string.IsNullOrEmpty(map))
+            {
+                map = Default;
+            }
+            if (url == null)
             {
                 return url;
             }
