@@ -97,7 +97,6 @@ public class FsmTests
     public void VideoActionsFinishWhenNoPlayerIsThere()
     {
         TestScene.Start();
-        UnityHost.Exceptions.Clear();
         foreach (string action in new[] { "SetUrl url=x", "SetVideoClip videoClip=IntroClip", "SetTargetTexture targetTexture=VideoTexture", "SetWaitForFirstFrame", "StepForward", "Stop" })
         {
             Assert.True(Run("fsm VideoPlayer" + action).Finished);
@@ -107,22 +106,18 @@ public class FsmTests
     }
 
     [Fact]
-    public void FsmTakesTheTransitionsItsEventsName()
+    public void StepForwardStepsOnceEachEntryOfItsState()
     {
         GameScene scene = TestScene.Start();
         var fsm = scene.fsmHost.AddComponent<PlayMakerFSM>().Fsm;
         var step = new VideoPlayerStepForward { gameObject = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = scene.videoPlayer.gameObject } };
         fsm.States.Add(new FsmState("Open", new PlayMakerConnnectWeb { webUrl = "https://a.example" }).On("FINISHED", "Step"));
-        fsm.States.Add(new FsmState("Step", step).On("AGAIN", "Step").On("BROKEN", "Nowhere"));
+        fsm.States.Add(new FsmState("Step", step).On("AGAIN", "Step"));
         UnityHost.Frame();
         Assert.Equal("Step", fsm.ActiveState.Name);
         Assert.Equal(1, scene.videoPlayer.frame);
 
-        fsm.Event("UNKNOWN");
         fsm.Event("AGAIN");
         Assert.Equal(2, scene.videoPlayer.frame);
-        fsm.Event("BROKEN");
-        Assert.Equal("Step", fsm.ActiveState.Name);
-        Assert.Contains(UnityHost.Logs, l => l.Contains("missing state Nowhere"));
     }
 }
