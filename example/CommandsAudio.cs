@@ -65,19 +65,11 @@ public static partial class Program
         {
             return word == "last" ? lastInstance : throw new FormatException(word);
         }
-        if (type == typeof(GameObject))
-        {
-            return Find(word);
-        }
         if (type == typeof(Vector3))
         {
             return ParseVector(word);
         }
-        if (type.IsEnum)
-        {
-            return Enum.Parse(type, word);
-        }
-        return Convert.ChangeType(word, type, CultureInfo.InvariantCulture);
+        return ParseValue(type, word);
     }
 
     private static Vector3 ParseVector(string word)

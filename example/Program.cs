@@ -140,8 +140,7 @@ public static partial class Program
                 PropertyInfo p = c.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public);
                 if (p != null && p.CanWrite)
                 {
-                    object v = p.PropertyType == typeof(string) ? value : Convert.ChangeType(value, p.PropertyType, CultureInfo.InvariantCulture);
-                    p.SetValue(c, v);
+                    p.SetValue(c, ParseValue(p.PropertyType, value));
                     return;
                 }
             }

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using HutongGames.PlayMaker;
 using HutongGames.PlayMaker.Actions;
 using StandIn;
