@@ -10,7 +10,7 @@ using UnityEngine;
 /// <summary>
 /// Audio commands: `audio <AudioManager method> <args>` calls the manager as the game's other scripts
 /// would (events by path, objects by name, positions as x,y,z, `last` for the last instance a call
-/// returned); `sounds` lists what is playing; `move <object> x,y,z` places an object.
+/// returned); `sounds` lists what is playing, with positions and volumes; `move <object> x,y,z` places an object.
 /// </summary>
 public static partial class Program
 {
@@ -19,7 +19,8 @@ public static partial class Program
     static partial void RegisterAudioCommands()
     {
         Commands["audio"] = CallAudioManager;
-        Commands["sounds"] = a => Console.WriteLine("playing: " + string.Join(", ", FmodHost.Playing));
+        Commands["sounds"] = a => Console.WriteLine("playing: " + string.Join(", ", FmodHost.PlayingInstances.Select(i =>
+            $"{i.ev.path} at {i.attributes.position.x:0.##},{i.attributes.position.y:0.##},{i.attributes.position.z:0.##} volume {i.volume:0.##}")));
         Commands["move"] = a => Find(a[0]).transform.position = ParseVector(a[1]);
     }
 

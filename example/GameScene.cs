@@ -30,6 +30,7 @@ public partial class GameScene
     {
         InstallStreamingAssets();
         Register();
+        DeclareGlobals();
         UnityHost.Boot(0, typeof(GameDataManager).Assembly, typeof(UnityHost).Assembly);
     }
 

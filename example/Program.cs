@@ -38,6 +38,7 @@ public static partial class Program
             Console.WriteLine("> " + line);
             Execute(line);
         }
+        UnityHost.Quit();
         return 0;
     }
 
@@ -185,15 +186,27 @@ public static partial class Program
     private static string Describe(Component c)
     {
         var parts = new List<string>();
-        foreach (string name in new[] { "text", "isOn", "value", "alpha", "sprite", "state" })
+        foreach (string name in new[] { "text", "font", "isOn", "value", "alpha", "sprite", "state", "AnimationState", "url", "clip", "frame", "time", "targetTexture", "waitForFirstFrame", "matchWidthOrHeight" })
         {
             PropertyInfo p = c.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public);
-            object v = p?.GetValue(c);
-            if (p != null && (v != null || name == "sprite"))
+            FieldInfo f = c.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public);
+            if (p != null || f != null)
             {
-                parts.Add(name + "=" + (v is Object o ? (o == null ? "none" : o.name) : v is float f ? f.ToString("0.###", CultureInfo.InvariantCulture) : v?.ToString() ?? "none"));
+                parts.Add(name + "=" + Format(p != null ? p.GetValue(c) : f.GetValue(c)));
+            }
+        }
+        if (c is SpriteRenderer r && r.sharedMaterial != null)
+        {
+            foreach (string name in new[] { "_RightShadowMask", "_LeftShadowMask" })
+            {
+                parts.Add(name + "=" + Format(r.sharedMaterial.GetFloat(name)));
             }
         }
         return string.Join(" ", parts);
+    }
+
+    private static string Format(object v)
+    {
+        return v is Object o ? (o == null ? "none" : o.name) : v is float || v is double ? ((IFormattable)v).ToString("0.###", CultureInfo.InvariantCulture) : v?.ToString() ?? "none";
     }
 }

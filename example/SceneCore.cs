@@ -4,16 +4,21 @@ using UnityEngine.EventSystems;
 
 public partial class GameScene
 {
-    /// <summary>GameDataManager with its three assets, the EventSystem, the main camera and the UI root.</summary>
-    private void BuildCore()
+    /// <summary>The PlayMaker global variables the game reads (declared in PlayMaker's globals window, a project asset).</summary>
+    private static void DeclareGlobals()
     {
-        // The PlayMaker global variables the game reads (declared in PlayMaker's globals window).
         var globals = HutongGames.PlayMaker.FsmVariables.GlobalVariables;
         globals.Add(new HutongGames.PlayMaker.FsmBool(SaveManager.DemoVariableName));
         globals.Add(new HutongGames.PlayMaker.FsmString("System_SavePath") { Value = "Save/" + SaveManager.SaveFileName });
         globals.Add(new HutongGames.PlayMaker.FsmString("System_SaveKey") { Value = "SaveData" });
         globals.Add(new HutongGames.PlayMaker.FsmVector2("Delilah_Position2D"));
+        // A float that the shadow action's masks may be bound to.
+        globals.Add(new HutongGames.PlayMaker.FsmFloat("ShadowMask"));
+    }
 
+    /// <summary>GameDataManager with its three assets, the EventSystem, the main camera and the UI root.</summary>
+    private void BuildCore()
+    {
         var dialogDataSetting = LoadAsset<DialogDataSetting>("DialogDataSetting.json");
         var achievementSetting = LoadAsset<AchievementSetting>("AchievementSetting.json");
         var playerData = LoadAsset<PlayerData>("PlayerData.json");

@@ -101,8 +101,6 @@ public partial class GameScene
         dialogManager.cGDialogGroup = cgGroup;
         dialoguePanel.DialogManager = dialogManager;
         dialoguePanel.testDialogTitle = DIALOG_TITLE_TYPE.Prologue;
-        dialogManager.Init();
-        dialoguePanel.Init();
     }
 
     /// <summary>Skeleton data with the given animations and their lengths in seconds.</summary>

@@ -1,3 +1,4 @@
+using System.Collections;
 using FMODUnity;
 using StandIn;
 using TMPro;
@@ -27,7 +28,7 @@ public partial class GameScene
 
     /// <summary>
     /// The display's modes (ascending, as Unity lists them), the locales with one string table, the font
-    /// mappings, two localized texts and the settings menu, built as the scene lays it out and hidden.
+    /// mappings, two localized texts and the settings menu, built as the scene lays it out.
     /// </summary>
     partial void BuildSettings()
     {
@@ -106,11 +107,21 @@ public partial class GameScene
         settingMenu.soundOpen = RuntimeManager.PathToEventReference("event:/UI/Open");
         settingMenu.soundClose = RuntimeManager.PathToEventReference("event:/UI/Close");
 
-        // Woken with the scene, then hidden until opened; the list of control sounds is found again when
-        // it opens, since those are added to the controls after this part.
+        ToggleGroup fpsGroup = menuObject.AddComponent<ToggleGroup>();
+        settingMenu.FPS30Togger.group = settingMenu.FPS60Togger.group = settingMenu.FPS120Togger.group = fpsGroup;
+
+        // Open as the scene starts, so its Start applies the saved settings on the first frame, then
+        // closed until opened. Start finds the list of control sounds again, since those are added to
+        // the controls after this part.
         menuObject.SetActive(true);
-        menuObject.SetActive(false);
         Set(settingMenu, "soundEffectsBases", null);
+        settingMenu.StartCoroutine(CloseAfterFirstFrame(menuObject));
+    }
+
+    private static IEnumerator CloseAfterFirstFrame(GameObject menu)
+    {
+        yield return null;
+        menu.SetActive(false);
     }
 
     private static TMP_Dropdown MakeDropdown(string name, Transform parent)

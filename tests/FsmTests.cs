@@ -47,22 +47,23 @@ public class FsmTests
     }
 
     [Fact]
-    public void ShadowMasksGoToTheOwnMaterialAndFollowTheGlobalFloat()
+    public void ShadowMasksGoToTheOwnMaterialAndTakeTheGlobalFloatOnEntry()
     {
         GameScene scene = TestScene.Start();
         Material shared = scene.shadowSprite.sharedMaterial;
-        FsmVariables.GlobalVariables.Add(new FsmFloat("ShadowRight") { Value = 3 });
+        Host.Run("global ShadowMask 3");
 
-        FsmStateAction action = Run("fsm PlayMakerShadowController on=ShadowSprite RightShadowMask=@ShadowRight LeftShadowMask=2", "ShadowSprite");
+        FsmStateAction action = Run("fsm PlayMakerShadowController on=ShadowSprite RightShadowMask=@ShadowMask LeftShadowMask=2", "ShadowSprite");
         Material own = scene.shadowSprite.sharedMaterial;
         Assert.NotSame(shared, own);
         Assert.Equal(3, own.GetFloat("_RightShadowMask"));
         Assert.Equal(2, own.GetFloat("_LeftShadowMask"));
         Assert.Equal(0, shared.GetFloat("_RightShadowMask"));
+        Assert.True(action.Finished);
 
-        // The action keeps running and sees the global variable change on its next update.
-        Host.Run("global ShadowRight 7.5");
-        Assert.False(action.Finished);
+        // Entering the state again applies the global float's new value.
+        Host.Run("global ShadowMask 7.5");
+        Run("fsm PlayMakerShadowController on=ShadowSprite RightShadowMask=@ShadowMask", "ShadowSprite");
         Assert.Equal(7.5f, own.GetFloat("_RightShadowMask"));
     }
 

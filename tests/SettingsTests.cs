@@ -106,6 +106,7 @@ public class SettingsTests
         Assert.Equal(120, PlayerPrefs.GetInt(SaveManager.Setting_FPSPreferenceName));
         SetToggle("FPS30Toggle", true);
         Assert.Equal(30, Application.targetFrameRate);
+        Assert.Equal(new[] { true, false, false }, new[] { "FPS30Toggle", "FPS60Toggle", "FPS120Toggle" }.Select(t => Get<Toggle>(t).isOn));
     }
 
     [Fact]
@@ -147,15 +148,17 @@ public class SettingsTests
         SetToggle("FPS30Toggle", true);
         SetDropdown("LanguageDropdown", 2);
 
+        // The next start applies them before the menu is opened.
         TestScene.Restart();
+        Assert.False(Obj("SettingMenu").activeSelf);
         Assert.Equal("zh", LocalizationSettings.SelectedLocale.Identifier.Code);
+        Assert.False(GameData.JoystickVibration);
+        Assert.Equal(0.25f, Bus("bus:/BGM"), 3);
+        Assert.Equal(30, Application.targetFrameRate);
         OpenMenu();
         Assert.False(Get<Toggle>("VibrationToggle").isOn);
-        Assert.False(GameData.JoystickVibration);
         Assert.Equal(0.25f, Get<Slider>("SliderGame").value, 3);
-        Assert.Equal(0.25f, Bus("bus:/BGM"), 3);
-        Assert.True(Get<Toggle>("FPS30Toggle").isOn);
-        Assert.Equal(30, Application.targetFrameRate);
+        Assert.Equal(new[] { true, false }, new[] { "FPS30Toggle", "FPS60Toggle" }.Select(t => Get<Toggle>(t).isOn));
         Assert.Equal(2, Get<TMP_Dropdown>("LanguageDropdown").value);
         // Restoring values made no sound; switching vibration on makes none either.
         Assert.Equal(0, Playing("event:/UI/Close"));

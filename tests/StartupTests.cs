@@ -23,6 +23,9 @@ public class StartupTests
         GameData.playerData.IsDemoVersion = true;
         Assert.True(demo.Value);
         Assert.True(GameData.SteamDemoVersion);
+        // The globals outlive a load of the scene.
+        Host.Run("fsm PlayMakerSceneLoader sceneIndex=0");
+        Assert.True(FsmVariables.GlobalVariables.GetFsmBool(SaveManager.DemoVariableName).Value);
     }
 
     [Fact]

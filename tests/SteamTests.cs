@@ -147,6 +147,10 @@ public class SteamTests
 
         Run(new PlayMakerSteamRichPresence { status = SteamRichPresence.RichPresenceStatus.Dialogue });
         Assert.Equal("#Dialogue", Display());
+        // Steam drops it when the game quits.
+        TestScene.Restart();
+        Assert.Equal("", Display());
+        Run(new PlayMakerSteamRichPresence { status = SteamRichPresence.RichPresenceStatus.Dialogue });
         Run(new PlayMakerSteamRichPresence { status = SteamRichPresence.RichPresenceStatus.None });
         Assert.Equal("", Display());
     }

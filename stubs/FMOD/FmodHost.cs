@@ -67,15 +67,18 @@ namespace StandIn
             };
         }
 
-        /// <summary>Paths of the instances playing now, one entry per instance.</summary>
-        public static List<string> Playing
+        /// <summary>The instances playing now.</summary>
+        public static List<Instance> PlayingInstances
         {
             get
             {
                 Update();
-                return playing.Select(i => i.ev.path).ToList();
+                return playing.ToList();
             }
         }
+
+        /// <summary>Paths of the instances playing now, one entry per instance.</summary>
+        public static List<string> Playing => PlayingInstances.Select(i => i.ev.path).ToList();
 
         /// <summary>Live (unreleased) instances of an event.</summary>
         public static int InstanceCount(string path) => instances.Values.Count(i => i.ev.path == path);

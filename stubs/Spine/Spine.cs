@@ -137,6 +137,17 @@ namespace Spine
             tracks.Clear();
         }
 
+        /// <summary>The current animation of each track, as "0:Idle 1:Smile".</summary>
+        public override string ToString()
+        {
+            var current = new List<string>();
+            for (int i = 0; i < tracks.Count; i++)
+            {
+                current.Add(i + ":" + (tracks[i]?.ToString() ?? "<none>"));
+            }
+            return string.Join(" ", current);
+        }
+
         /// <summary>Moves every track on by delta seconds, raising Complete and starting queued entries.</summary>
         public void Update(float delta)
         {

@@ -129,6 +129,9 @@ namespace Steamworks
             if (!Initialized) return;
             Initialized = StatsReceived = InputInitialized = KeyboardOpen = false;
             posted.Clear();
+            // Steam drops the game's rich presence when it exits.
+            stored.richPresence.Clear();
+            Save();
             Print("shut down");
         }
 

@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.UI's controls: Selectable with Navigation, Button, Toggle and Slider.
+// Stand-in for UnityEngine.UI's controls: Selectable with Navigation, Button, Toggle (with ToggleGroup) and Slider.
 using System;
+using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -122,6 +123,19 @@ namespace UnityEngine.UI
 
         public void SetIsOnWithoutNotify(bool value) => Set(value, false);
 
+        private ToggleGroup m_Group;
+
+        public ToggleGroup group
+        {
+            get { return m_Group; }
+            set
+            {
+                m_Group?.toggles.Remove(this);
+                m_Group = value;
+                m_Group?.toggles.Add(this);
+            }
+        }
+
         private void Set(bool value, bool notify)
         {
             if (m_IsOn == value)
@@ -129,6 +143,14 @@ namespace UnityEngine.UI
                 return;
             }
             m_IsOn = value;
+            // Switched on, it switches the group's other toggles off first, as Unity does.
+            foreach (Toggle other in value && m_Group != null ? m_Group.toggles.ToArray() : Array.Empty<Toggle>())
+            {
+                if (other != this)
+                {
+                    other.Set(false, notify);
+                }
+            }
             if (notify)
             {
                 onValueChanged.Invoke(value);
@@ -142,6 +164,12 @@ namespace UnityEngine.UI
                 isOn = !isOn;
             }
         }
+    }
+
+    /// <summary>Toggles of which one is on: a toggle switched on switches the others off.</summary>
+    public class ToggleGroup : UIBehaviour
+    {
+        internal readonly List<Toggle> toggles = new List<Toggle>();
     }
 
     public class Slider : Selectable

@@ -33,6 +33,7 @@ namespace HutongGames.PlayMaker.Actions
             }
             
             UpdateShadowMask();
+            Finish();
         }
 
         public override void OnUpdate()
