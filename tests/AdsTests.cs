@@ -50,6 +50,10 @@ public class AdsTests : IDisposable
         Assert.Equal(6, Program.AdTiles().Count);
         Assert.True(UnityHost.GetField<bool>(Ads, "isDownloadComplete"));
         Assert.True(UnityHost.RunUntil(() => server.AdRequests == 2 && !Ads.IsDownloading));
+        // A fetch with other parameters sends them, not the cached ones.
+        Ads.FetchGameAds("ExampleStudio", "English", "1003", 3);
+        Assert.True(UnityHost.RunUntil(() => server.AdRequests == 3 && !Ads.IsDownloading));
+        Assert.Equal(3, Ads.GameAds.Count);
 
         var saved = JsonUtility.FromJson<SavedGameAdsData>(File.ReadAllText(CacheFile));
         saved.timestamp -= 25 * 3600;

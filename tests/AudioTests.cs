@@ -172,6 +172,12 @@ public class AudioTests
         Assert.DoesNotContain(FmodHost.Playing, p => p.StartsWith("event:/BGM"));
         Host.Run("audio PlayBGM 0");
         Assert.Equal(2, Starts("event:/BGM/Title"));
+
+        // Played again while its fade-out runs, the music keeps playing.
+        Program.RunFsm(new[] { "PlayMakerFmodBGMStopAll" });
+        Host.Run("audio PlayBGM 0");
+        UnityHost.Run(0.6f);
+        Assert.True(Playing("event:/BGM/Title"));
     }
 
     [Fact]

@@ -74,6 +74,10 @@ public class DialogueTests
         Assert.True(action.Finished);
         Assert.True(scene.dialoguePanel.isHide);
         Assert.False(AudioManager.Instance.CheckDialogSoundIsPlaying());
+
+        // No title: nothing plays and the state moves on.
+        Type("fsm PlayMakerDialog");
+        Assert.True(UnityHost.FindAny("FsmHost").GetComponent<PlayMakerFSM>().Fsm.States[0].Actions[0].Finished);
     }
 
     [Fact]
@@ -128,7 +132,8 @@ public class DialogueTests
         forge.Close();
         group.Show(CG_TYPE.Forge);
         Assert.False(forge.gameObject.activeSelf);
-        group.CloseAll();
+        group.Show(CG_TYPE.Null);
+        Assert.False(forge.gameObject.activeSelf);
         group.Show(CG_TYPE.Forge);
         Assert.True(forge.gameObject.activeSelf);
 

@@ -177,6 +177,11 @@ public class PanelsTests
         // The approach stops within the threshold: at least 30% of the entry shows.
         Assert.InRange(corners[1].y - view[0].y, 15f, 50f);
         Assert.True(list.normalizedPosition.y < 0.2f);
+
+        // Still selected but showing only a quarter of itself: the scroll goes on.
+        list.normalizedPosition = new Vector2(0, 0.125f);
+        UnityHost.Run(0.1f);
+        Assert.True(list.normalizedPosition.y < 0.12f);
     }
 
     [Fact]

@@ -93,12 +93,15 @@ public class SettingsTests
         scene.settingMenu.SetResolution(9);
         Assert.Equal((1280, 800), (Screen.width, Screen.height));
 
+        // The display loses modes while windowed; fullscreen still switches and saves.
+        Screen.resolutions = Screen.resolutions.Skip(10).ToArray();
         Click("FullscreenToggle");
         Assert.Equal(FullScreenMode.Windowed, Screen.fullScreenMode);
         Assert.Equal(0, PlayerPrefs.GetInt(SaveManager.Setting_FullscreenPreferenceName));
         Assert.Equal(1, Playing("event:/UI/Close"));
         Click("FullscreenToggle");
         Assert.Equal(FullScreenMode.FullScreenWindow, Screen.fullScreenMode);
+        Assert.Equal(1, PlayerPrefs.GetInt(SaveManager.Setting_FullscreenPreferenceName));
 
         QualitySettings.vSyncCount = 1;
         SetToggle("FPS120Toggle", true);
@@ -190,6 +193,11 @@ public class SettingsTests
         Assert.Equal(new[] { "zh-TW", "ja" }, changes);
         Assert.Equal("NotoSansTC SDF", scene.titleLabel.font.name);
         Assert.Equal("NotoSansTC", scene.hintLabel.font.name);
+
+        // After a scene reload the destroyed menu no longer follows.
+        Host.Run("fsm PlayMakerSceneLoader sceneIndex=0");
+        LocalizationSettings.SelectedLocale = LocalizationSettings.AvailableLocales.GetLocale("en");
+        Assert.Equal(3, dropdown.value);
     }
 
     [Fact]

@@ -215,6 +215,17 @@ public class SteamTests
             UnityHost.Run(1f);
             Assert.Equal("Alice Wonderland", scene.steamNameField.text);
             Assert.False(SteamHost.Cancel());
+
+            // A keyboard that fails to show leaves another's text out and the field free to ask again.
+            SteamUtils.ShowGamepadTextInput(0, 0, "Other", 8, "");
+            EventSystem.current.SetSelectedGameObject(null);
+            Pointer.Click(field);
+            SteamHost.Type("Zed");
+            UnityHost.Run(1f);
+            Assert.Equal("Alice Wonderland", scene.steamNameField.text);
+            EventSystem.current.SetSelectedGameObject(null);
+            Pointer.Click(field);
+            Assert.True(SteamHost.KeyboardOpen);
         }
         finally
         {

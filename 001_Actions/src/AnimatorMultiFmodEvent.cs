@@ -22,7 +22,7 @@ public class AnimatorMultiFmodEvent : MonoBehaviour
 
         // nowIndex is set from outside and can be out of range; it falls back to the first entry
         // instead of throwing.
-        if (nowIndex >= fmodEvents.Count)
+        if (nowIndex >= fmodEvents.Count || nowIndex < 0)
         {
             Debug.LogWarning("Index out of range, resetting to 0.");
             nowIndex = 0;

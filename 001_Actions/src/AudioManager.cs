@@ -641,9 +641,9 @@ public class AudioManager : MonoBehaviour
 
     private IEnumerator FollowObject(EventInstance eventInstance, GameObject objectToFollow)
     {
-        // Follows until the instance is released or the object is deactivated. The sound then
-        // stays at its last position.
-        while (eventInstance.isValid() && objectToFollow.activeSelf)
+        // Follows until the instance is released or the object is deactivated or destroyed. The
+        // sound then stays at its last position.
+        while (eventInstance.isValid() && objectToFollow != null && objectToFollow.activeSelf)
         {
             // 更新音源位置
             eventInstance.set3DAttributes(RuntimeUtils.To3DAttributes(objectToFollow.transform.position));

@@ -130,14 +130,12 @@ public class AutoScrollToSelected : MonoBehaviour
     // corners.
     float margin = localMarginPx * scaleFactor;
 
-    // 使用較小的邊距以便更精確判斷
-    float topWithMargin = itemTop - margin;
+    float topWithMargin = itemTop + margin;
 
-    // 判斷條件（含邊距）：
-    // 1. 物件下邊緣加上邊距是否高於視區上邊緣
-    // 2. 物件上邊緣減去邊距是否低於視區下邊緣
-    bool isFullyVisible = !(itemBottom + margin > viewTop ||
-                          topWithMargin < viewBottom); // 如果物件需要滾動會返回 false
+    // Fully visible with the margin: the top plus the margin stays below the view's top, and the
+    // bottom minus the margin above the view's bottom.
+    bool isFullyVisible = !(topWithMargin > viewTop ||
+                          itemBottom - margin < viewBottom); // 如果物件需要滾動會返回 false
 
     // Partial visibility is also accepted: if at least 30% of the entry's height overlaps the
     // viewport it counts as visible and no scroll starts.

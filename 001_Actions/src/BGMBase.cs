@@ -33,6 +33,8 @@ public class BGMBase : MonoBehaviour
         }
 
         _isPlay = true;
+        // A fade-out still running from Stop would stop and release the restarted music.
+        StopAllCoroutines();
         // 开始播放
         studioEventEmitter.Play();
         // Set to 1 before FadeIn reads it as the volume to ramp up to.

@@ -17,6 +17,9 @@ public class CGDialogGroup : MonoBehaviour
         {
             return;
         }
+        // A type no controller has closes them all and is still the type shown.
+        nowType = _type;
+        nowDialogController = null;
         foreach (CGDialogController controller in dialogControllers)
         {
             if (controller.cgType == _type)
@@ -25,7 +28,6 @@ public class CGDialogGroup : MonoBehaviour
                 // current controller.
                 controller.Open();
                 nowDialogController = controller;
-                nowType = _type;
             }
             else
             {

@@ -7,13 +7,13 @@ public class CharactersGroup : MonoBehaviour
     private Character[] _characters;
 
     /// <summary>
-    /// If the array is null, it is filled once from children, including inactive ones.
+    /// If the array is null or empty, it is filled once from children, including inactive ones.
     /// </summary>
     public Character[] characters
     {
         get
         {
-            if (_characters == null)
+            if (_characters == null || _characters.Length == 0)
             {
                 _characters = GetComponentsInChildren<Character>(true);
             }

@@ -492,9 +492,13 @@ public class SettingMenu : MonoBehaviour
         {
             Screen.fullScreenMode = FullScreenMode.FullScreenWindow;
             
-            // Fullscreen reapplies the chosen resolution; windowed keeps the current size.
-            Resolution resolution = resolutions[nowCurrentResolutionIndex];
-            Screen.SetResolution(resolution.width, resolution.height,true);
+            // Fullscreen reapplies the chosen resolution while the list still holds it; windowed
+            // keeps the current size.
+            if (nowCurrentResolutionIndex < resolutions.Count)
+            {
+                Resolution resolution = resolutions[nowCurrentResolutionIndex];
+                Screen.SetResolution(resolution.width, resolution.height,true);
+            }
         }
         else
         {
@@ -617,7 +621,7 @@ public class SettingMenu : MonoBehaviour
             string displayName;
 
             // Chinese names are fixed here; other cultures use their native name.
-            switch (allLocales[i].Identifier.CultureInfo.Name)
+            switch (allLocales[i].Identifier.CultureInfo?.Name)
             {
                 case "zh-TW":
                     displayName = "繁體中文";
@@ -632,7 +636,7 @@ public class SettingMenu : MonoBehaviour
                     break;
             }
 
-            Debug.Log(string.Format("Locale: {0} , DisplayName: {1}", allLocales[i].Identifier.CultureInfo.Name,displayName));
+            Debug.Log(string.Format("Locale: {0} , DisplayName: {1}", allLocales[i].Identifier.CultureInfo?.Name,displayName));
 
 
             options.Add(displayName);
@@ -651,9 +655,14 @@ public class SettingMenu : MonoBehaviour
         languageDropdown.AddOptions(options);
         languageDropdown.SetValueWithoutNotify(selected);
 
-        // Subscribed on every completion and never removed; repeated calls add duplicate handlers.
+        // Subscribed on every completion, removed in OnDestroy; repeated calls add duplicate handlers.
         LocalizationSettings.SelectedLocaleChanged += LocalizationSettings_SelectedLocaleChanged;
 
+    }
+
+    public void OnDestroy()
+    {
+        LocalizationSettings.SelectedLocaleChanged -= LocalizationSettings_SelectedLocaleChanged;
     }
 
     public bool isExpanded

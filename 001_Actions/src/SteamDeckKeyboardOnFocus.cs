@@ -41,6 +41,11 @@ public class SteamDeckKeyboardOnFocus : MonoBehaviour, ISelectHandler, IPointerD
         }
     }
 
+    void OnDisable()
+    {
+        _gamepadTextInputDismissed?.Dispose();
+    }
+
     // 監聽「被點擊」
     public void OnPointerDown(PointerEventData eventData)
     {
@@ -74,7 +79,9 @@ public class SteamDeckKeyboardOnFocus : MonoBehaviour, ISelectHandler, IPointerD
         if (_isKeyboardOpen) return;
 
         // Claim the dismissal before showing the keyboard. While it is open, a click that also
-        // fires OnSelect cannot open a second one.
+        // fires OnSelect cannot open a second one. A keyboard that fails to show gives the claim
+        // back.
+        SteamDeckKeyboardOnFocus previous = s_CurrentRequestor;
         s_CurrentRequestor = this;
         _isKeyboardOpen = true;
 
@@ -85,13 +92,17 @@ public class SteamDeckKeyboardOnFocus : MonoBehaviour, ISelectHandler, IPointerD
             ? EGamepadTextInputLineMode.k_EGamepadTextInputLineModeMultipleLines
             : EGamepadTextInputLineMode.k_EGamepadTextInputLineModeSingleLine;
 
-        SteamUtils.ShowGamepadTextInput(
+        if (!SteamUtils.ShowGamepadTextInput(
             EGamepadTextInputMode.k_EGamepadTextInputModeNormal,
             lineMode,
             GetDescription(),
             maxChars,
             currentText
-        );
+        ))
+        {
+            _isKeyboardOpen = false;
+            s_CurrentRequestor = previous;
+        }
     }
 
     private void OnGamepadTextInputDismissed(GamepadTextInputDismissed_t cb)
@@ -147,13 +158,13 @@ public class SteamDeckKeyboardOnFocus : MonoBehaviour, ISelectHandler, IPointerD
         // result like a finished edit.
         if (tmpInput != null)
         {
-            tmpInput.text = value;
+            tmpInput.SetTextWithoutNotify(value);
             tmpInput.onValueChanged.Invoke(value);
             tmpInput.onEndEdit.Invoke(value);
         }
         if (uguiInput != null)
         {
-            uguiInput.text = value;
+            uguiInput.SetTextWithoutNotify(value);
             uguiInput.onValueChanged.Invoke(value);
             uguiInput.onEndEdit.Invoke(value);
         }

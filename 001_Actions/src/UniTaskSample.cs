@@ -122,8 +122,13 @@ public class UniTaskSample : MonoBehaviour
   {
 
     EventSystem.current.SetSelectedGameObject(inputField_Title.gameObject);
+    // A new texture and sprite are made on every open; the earlier ones are destroyed first.
+    if (texNow != null)
+    {
+      Destroy(spriteNow);
+      Destroy(texNow);
+    }
     texNow = CaptureNow();
-    // A new texture and sprite are made on every open; earlier ones are not destroyed here.
     spriteNow = Sprite.Create(texNow, new Rect(0, 0, texNow.width, texNow.height), new Vector2(0.5f, 0.5f));
     image_ScreenshotPreview.sprite = spriteNow;
   }

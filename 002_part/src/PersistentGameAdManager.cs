@@ -227,9 +227,9 @@ public class PersistentGameAdManager : MonoBehaviour
         // 使用文档中指定的API路径
         string url = baseUrl + "api/getGames";
         WWWForm form = new WWWForm();
-        form.AddField("brand", brand);
-        form.AddField("lang", lang);
-        form.AddField("gameId", gameID);
+        form.AddField("brand", brand ?? "");
+        form.AddField("lang", lang ?? "");
+        form.AddField("gameId", gameID ?? "");
         form.AddField("num", num);
 
         bool requestFailed = false;
@@ -445,6 +445,8 @@ public class PersistentGameAdManager : MonoBehaviour
                     {
                         // 高质量缩放
                         adInfo.imageTexture = ResizeTextureHighQuality(correctTexture, imageWidth, imageHeight);
+                        Destroy(correctTexture);
+                        Destroy(originalTexture);
                         Debug.Log($"image '{adInfo.title}' Download successfully, resize to: {adInfo.imageTexture.width}x{adInfo.imageTexture.height}");
                         success = true;
                     }
@@ -498,6 +500,7 @@ public class PersistentGameAdManager : MonoBehaviour
         // 清理
         RenderTexture.active = previousActive;
         rt.Release();
+        Destroy(rt);
 
         return result;
     }
@@ -558,9 +561,8 @@ public class PersistentGameAdManager : MonoBehaviour
             isDownloading = false;
 
             // 使用缓存数据作为备用
-            if (hasCachedData && !isUsingCachedData)
+            if (hasCachedData && !isUsingCachedData && LoadCachedData())
             {
-                LoadCachedData();
                 isUsingCachedData = true;
                 isDownloadComplete = true;
                 OnCacheLoaded?.Invoke();
@@ -660,11 +662,14 @@ public class PersistentGameAdManager : MonoBehaviour
                 gameAds.Add(adInfo);
             }
 
-            // 恢复最后一次获取的广告参数
-            currentBrand = savedData.savedBrand;
-            currentLang = savedData.savedLang;
-            currentGameID = savedData.savedGameID;
-            currentNum = savedData.savedNum;
+            // 恢复最后一次获取的广告参数; a fetch's own parameters are kept
+            if (currentBrand == null)
+            {
+                currentBrand = savedData.savedBrand;
+                currentLang = savedData.savedLang;
+                currentGameID = savedData.savedGameID;
+                currentNum = savedData.savedNum;
+            }
 
             Debug.Log($"Loaded {gameAds.Count} cached ads from: {saveFilePath}");
             return gameAds.Count > 0;
@@ -767,7 +772,8 @@ public class PersistentGameAdManager : MonoBehaviour
         if (!isDownloading)
         {
             isUsingCachedData = false;
-            // Uses the last stored parameters, which are null before any fetch or cache load.
+            // Uses the last stored parameters, which are null before any fetch or cache load and
+            // then go out empty.
             StartCoroutine(DownloadGameAds(currentBrand, currentLang, currentGameID, currentNum));
         }
     }

@@ -41,5 +41,7 @@ namespace TMPro
                 m_OnValueChanged.Invoke(value);
             }
         }
+
+        public void SetTextWithoutNotify(string input) => m_Text = input ?? "";
     }
 }

@@ -72,6 +72,8 @@ namespace UnityEngine.UI
             DeactivateInputField();
         }
 
+        public void SetTextWithoutNotify(string input) => SetText(input, false);
+
         private void SetText(string value, bool notify)
         {
             value ??= "";

@@ -23,7 +23,7 @@ namespace HutongGames.PlayMaker.Actions
 
         public override void OnEnter()
         {   
-            if (DialoguePanel.Instance != null)
+            if (DialoguePanel.Instance != null && dialogTitle != DIALOG_TITLE_TYPE.Null)
             {
                 // Per the tooltips, stopAction fires when the dialogue itself ends; endAction
                 // fires later, once the board has gone.
@@ -41,12 +41,16 @@ namespace HutongGames.PlayMaker.Actions
                     {
                         Fsm.Event(onOverCB);
                     }
-                    // Finish is called only here, so the state stays on this action until the
-                    // dialogue panel runs endAction.
+                    // With a dialogue, Finish waits until the dialogue panel runs endAction.
                     Finish();
                 };
 
                 DialoguePanel.Instance.Play(dialogTitle, false, true, stopAction, endAction);
+            }
+            else
+            {
+                // No panel or no title: nothing plays, so the state moves on.
+                Finish();
             }
         }
 
