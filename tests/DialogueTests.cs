@@ -132,6 +132,9 @@ public class DialogueTests
         forge.Close();
         group.Show(CG_TYPE.Forge);
         Assert.False(forge.gameObject.activeSelf);
+        group.CloseAll();
+        group.Show(CG_TYPE.Forge);
+        Assert.True(forge.gameObject.activeSelf);
         group.Show(CG_TYPE.Null);
         Assert.False(forge.gameObject.activeSelf);
         group.Show(CG_TYPE.Forge);
